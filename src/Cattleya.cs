@@ -9,6 +9,7 @@ using UnityEngine.SceneManagement;
 
 using System;
 using UniRx;
+using GameEnv;
 
 /// <summary>
 /// Boss controller: Update starts one Act coroutine at a time, gated by isActing, and switches to

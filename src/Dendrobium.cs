@@ -2,6 +2,7 @@ using UnityEngine;
 
 using System;
 using UniRx;
+using GameEnv;
 
 /// <summary>
 /// Falling object: hurts the player with the guard-break flag, and on hitting a Block spawns two

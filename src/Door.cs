@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 using Spine;
 using UnityEngine.UI;
 using UniRx;
+using GameEnv;
 
 /// <summary>
 /// Door that, when the player stands on it and holds up, plays the entry sequence and fades to

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameEnv;
 
 /// <summary>
 /// Projectile whose speed ramps up by _acc per frame toward _maxSpeed along the direction opposite

@@ -4,6 +4,7 @@ using UnityEngine;
 using UniRx;
 using Spine.Unity;
 using Spine;
+using GameEnv;
 
 /// <summary>
 /// Boss controller: Update starts one Act coroutine at a time, gated by isActing, and each action

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameEnv;
 
 public class HealthBar : MonoBehaviour {
     private int _hpMaxPx;    // HPバーの最大Px値

@@ -4,6 +4,7 @@ using UnityEngine;
 using Spine.Unity;
 using Spine;
 using UniRx;
+using GameEnv;
 
 public class Nadeshiko : MonoBehaviour
 {

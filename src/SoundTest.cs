@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Spine.Unity;
 using UniRx;
+using GameEnv;
 
 /// <summary>
 /// Sound test menu. Vertical input moves a frame over the menu rows, and confirm plays the selected

@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Spine.Unity;
 using UniRx;
+using GameEnv;
 
 /// <summary>
 /// Scrolls the credits one at a time while two characters walk right, then fades back to the title.

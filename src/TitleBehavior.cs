@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Spine.Unity;
 using UniRx;
+using GameEnv;
 
 /// <summary>
 /// Title screen with two states, the title menu and stage select. A camera tween switches between

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using GameEnv;
 
 /// <summary>
 /// Marker that shrinks in, waits, then briefly enables its damaging collider before removing

@@ -1,0 +1,58 @@
+// Stand-in for Unity's 2D physics components. Physics is not simulated: a simulated body moves by
+// its velocity each frame, and contacts reach scripts as the messages the host sends
+// (OnTriggerEnter2D with a Collider2D, OnCollisionEnter2D with a Collision2D).
+namespace UnityEngine
+{
+    public enum ForceMode2D
+    {
+        Force,
+        Impulse
+    }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public bool simulated = true;
+        public float gravityScale = 1;
+        public float mass = 1;
+
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            velocity += mode == ForceMode2D.Impulse ? force * (1 / mass) : force * (Time.deltaTime / mass);
+        }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+    }
+
+    public class CapsuleCollider2D : Collider2D
+    {
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+    }
+
+    public class PolygonCollider2D : Collider2D
+    {
+    }
+
+    public class Collision2D
+    {
+        /// <summary>Host side: the contact with the other object's collider.</summary>
+        public Collision2D(Collider2D other)
+        {
+            collider = other;
+        }
+
+        public Collider2D collider { get; private set; }
+        public GameObject gameObject { get { return collider.gameObject; } }
+        public Transform transform { get { return collider.transform; } }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameEnv;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts each test on a fresh engine, as a new run of the game, and builds the objects the game's
+/// scenes hold.
+/// </summary>
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        Engine.Reset();
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+        // Statics that live as long as the game's process does.
+        typeof(Music).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        typeof(GamesEnvironment).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Stage._sceneName = string.Empty;
+    }
+
+    protected static void Tap(string button)
+    {
+        Input.SetButton(button, true);
+        Engine.Frame();
+        Input.SetButton(button, false);
+        Engine.Frame();
+    }
+
+    protected static void Tilt(float vertical)
+    {
+        Input.SetAxis("Vertical", vertical);
+        Engine.Frame();
+        Input.SetAxis("Vertical", 0);
+        Engine.Frame();
+    }
+
+    protected static int Heard(string clip)
+    {
+        return Engine.Log.Count(l => l.StartsWith("[sound]") && l.Contains(" " + clip));
+    }
+
+    protected static string Scene
+    {
+        get { return SceneManager.GetActiveScene().name; }
+    }
+
+    protected static void Load(string scene, Action build)
+    {
+        Engine.RegisterScene(scene, build);
+        SceneManager.LoadScene(scene);
+        Engine.Frame();
+    }
+
+    protected static T Make<T>(string name, params Type[] others) where T : Component
+    {
+        return new GameObject(name, others.Prepend(typeof(T)).ToArray()).GetComponent<T>();
+    }
+
+    protected static AudioClip Clip(string name)
+    {
+        return new AudioClip { name = name };
+    }
+
+    /// <summary>A stage scene's fixed objects: the tracing camera, Cutout, Flash, Music and the StageManager.</summary>
+    protected static Stage MakeStage(bool tracePlayer = true)
+    {
+        TitleScene.MakeCamera(tracePlayer);
+        TitleScene.MakeMusic();
+        var stage = Make<Stage>("StageManager");
+        stage.tag = "StageManager";
+        Engine.Set(stage, "_clip", Clip("stagebgm"));
+        return stage;
+    }
+
+    /// <summary>The player as a stage holds it, with its weapon, foot and body colliders.</summary>
+    protected static Player MakePlayer()
+    {
+        var player = Make<Player>("Player", typeof(Animator), typeof(Rigidbody2D), typeof(AudioSource), typeof(SkeletonAnimation));
+        player.tag = "Player";
+        player.GetComponent<SkeletonAnimation>().AnimationName = "Idle";
+        foreach (var se in new[] { "Jump", "Slash", "Step", "Damage", "Swim", "DropWater", "Pause", "Guard" })
+        {
+            Engine.Set(player, "_se" + se, Clip(se.ToLowerInvariant()));
+        }
+        var weapon = new GameObject("Weapon", typeof(BoxCollider2D));
+        weapon.tag = "PlayerWeapon";
+        weapon.SetActive(false);
+        var foot = new GameObject("FootCollider", typeof(PlayerFootCollider), typeof(CircleCollider2D), typeof(CircleCollider2D));
+        foot.tag = "PlayerFoot";
+        var body = new GameObject("BodyCollider", typeof(PlayerBodyCollider), typeof(CapsuleCollider2D), typeof(CapsuleCollider2D));
+        body.tag = "PlayerBody";
+        foreach (var child in new[] { weapon, foot, body })
+        {
+            child.transform.SetParent(player.transform, false);
+        }
+        return player;
+    }
+
+    protected static Collider2D Part(Player player, string name)
+    {
+        return player.transform.Find(name).GetComponent<Collider2D>();
+    }
+
+    protected static Collider2D Touch(string tag, string name = "Touch")
+    {
+        var thing = new GameObject(name, typeof(BoxCollider2D));
+        thing.tag = tag;
+        return thing.GetComponent<Collider2D>();
+    }
+}
