@@ -44,7 +44,7 @@ public abstract class GameTest
 
     protected static int Heard(string clip)
     {
-        return Engine.Log.Count(l => l.StartsWith("[sound]") && l.Contains(" " + clip));
+        return Engine.Log.Count(l => l.StartsWith("[sound]") && l.Contains(" plays ") && (l.EndsWith(" " + clip) || l.EndsWith(" " + clip + " (loop)")));
     }
 
     protected static string Scene
@@ -56,7 +56,7 @@ public abstract class GameTest
     {
         Engine.RegisterScene(scene, build);
         SceneManager.LoadScene(scene);
-        Engine.Frame();
+        Engine.Frames(2);
     }
 
     protected static T Make<T>(string name, params Type[] others) where T : Component
