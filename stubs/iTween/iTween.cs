@@ -108,8 +108,13 @@ public class iTween : MonoBehaviour
     {
         foreach (var running in target.GetComponents<iTween>())
         {
-            if (running._kind == kind || (kind <= Kind.MoveAdd && running._kind <= Kind.MoveAdd))
+            if (running.enabled && (running._kind == kind || (kind <= Kind.MoveAdd && running._kind <= Kind.MoveAdd)))
             {
+                // The same tween asked for again, as from an Update, lets the running one go on.
+                if (running._kind == kind && Same(running._args, args))
+                {
+                    return;
+                }
                 running.Finish(false);
             }
         }
@@ -121,6 +126,22 @@ public class iTween : MonoBehaviour
         var ease = args["easetype"];
         tween._ease = ease == null ? EaseType.easeOutExpo : ease is string name ? (EaseType)Enum.Parse(typeof(EaseType), name) : (EaseType)ease;
         tween.Begin();
+    }
+
+    static bool Same(Hashtable a, Hashtable b)
+    {
+        if (a.Count != b.Count)
+        {
+            return false;
+        }
+        foreach (DictionaryEntry entry in a)
+        {
+            if (!b.ContainsKey(entry.Key) || !Equals(entry.Value, b[entry.Key]))
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     float Arg(string key, float current)
