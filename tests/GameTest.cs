@@ -24,6 +24,32 @@ public abstract class GameTest
         typeof(Music).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         typeof(GamesEnvironment).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         Stage._sceneName = string.Empty;
+        Spawned.Count = 0;
+    }
+
+    /// <summary>Counts the copies of an effect prefab that have come into the scene.</summary>
+    protected class Spawned : MonoBehaviour
+    {
+        public static int Count;
+
+        void Awake()
+        {
+            Count++;
+        }
+    }
+
+    protected static GameObject Effect()
+    {
+        return Engine.Prefab(new GameObject("Effect", typeof(Spawned)));
+    }
+
+    /// <summary>A stage with the player in it, after its first frame.</summary>
+    protected static Player Spawn()
+    {
+        MakeStage();
+        var player = MakePlayer();
+        Engine.Frame();
+        return player;
     }
 
     protected static void Tap(string button)

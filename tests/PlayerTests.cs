@@ -10,13 +10,11 @@ public class PlayerTests : GameTest
     Animator _animator;
     Rigidbody2D _body;
 
-    void Spawn()
+    public PlayerTests()
     {
-        MakeStage();
-        _player = MakePlayer();
+        _player = Spawn();
         _animator = _player.GetComponent<Animator>();
         _body = _player.GetComponent<Rigidbody2D>();
-        Engine.Frame();
     }
 
     void Stand(string ground = "Ground")
@@ -27,7 +25,6 @@ public class PlayerTests : GameTest
     [Fact]
     public void RunningIsCappedTurnsSlidesOnIceAndIdles()
     {
-        Spawn();
         Input.SetAxis("Horizontal", -1);
         Engine.Frame();
         Assert.Equal(-1, _body.velocity.x, 3);
@@ -58,7 +55,6 @@ public class PlayerTests : GameTest
     [Fact]
     public void FootGroundsAndBodySplashesInWater()
     {
-        Spawn();
         _animator.SetBool("jumping", true);
         Stand();
         Assert.True(_animator.GetBool("grounded"));
@@ -80,7 +76,6 @@ public class PlayerTests : GameTest
     [Fact]
     public void JumpOnceFromGroundOrWaterUntilReleased()
     {
-        Spawn();
         Input.SetButton("Jump", true);
         Engine.Frames(10);
         Stand();
@@ -112,7 +107,6 @@ public class PlayerTests : GameTest
     [Fact]
     public void GuardDrainsBreaksAndRefillsWithTheBar()
     {
-        Spawn();
         var bar = Make<GuardBar>("GuardBar", typeof(Image));
         Input.SetAxis("Vertical", -1);
         Engine.Frames(2);
@@ -135,7 +129,6 @@ public class PlayerTests : GameTest
     [Fact]
     public void AttackShowsTheWeaponUntilTheSlashEnds()
     {
-        Spawn();
         var spine = _player.GetComponent<SkeletonAnimation>();
         spine.Define("Attack", 0.5f);
         var attack = new PlayerMotionState { animationName = "Attack" };
@@ -165,7 +158,6 @@ public class PlayerTests : GameTest
     [Fact]
     public void HitsHurtKnockBackBlinkAndGuardsBlock()
     {
-        Spawn();
         var health = Make<HealthBar>("HealthBar");
         var bossHealth = Make<BossHealthBar>("BossHealthBar");
         _player.Damage(new Vector3(-1, 0, 0), 2);
@@ -221,7 +213,6 @@ public class PlayerTests : GameTest
     [Fact]
     public void DonutHealsOnceAndGoesWhenEaten()
     {
-        Spawn();
         GamesEnvironment.SetPlayerHP(5);
         var donut = Make<Donuts>("Donut", typeof(SkeletonAnimation), typeof(MeshRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource));
         donut.GetComponent<SkeletonAnimation>().AnimationName = "Idle";
@@ -247,7 +238,6 @@ public class PlayerTests : GameTest
     [Fact]
     public void PauseMenuStopsEverythingAndGivesItBack()
     {
-        Spawn();
         var pause = Make<Pause>("Pause", typeof(AudioSource));
         var canvas = new GameObject("PauseCanvas");
         var background = new GameObject("Background");
