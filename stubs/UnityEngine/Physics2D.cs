@@ -52,7 +52,23 @@ namespace UnityEngine
         }
 
         public Collider2D collider { get; private set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
+
+        // The object of the body the collider belongs to, as in Unity, else the collider's own.
+        public GameObject gameObject
+        {
+            get
+            {
+                for (Transform t = collider.transform; t != null; t = t.parent)
+                {
+                    if (t.GetComponent<Rigidbody2D>() != null)
+                    {
+                        return t.gameObject;
+                    }
+                }
+                return collider.gameObject;
+            }
+        }
+
+        public Transform transform { get { return gameObject.transform; } }
     }
 }
