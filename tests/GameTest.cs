@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -24,23 +25,58 @@ public abstract class GameTest
         typeof(Music).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         typeof(GamesEnvironment).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         Stage._sceneName = string.Empty;
-        Spawned.Count = 0;
+        Spawned.Names.Clear();
     }
 
-    /// <summary>Counts the copies of an effect prefab that have come into the scene.</summary>
+    /// <summary>Counts the copies of prefabs that have come into the scene, by name.</summary>
     protected class Spawned : MonoBehaviour
     {
-        public static int Count;
+        public static readonly List<string> Names = new List<string>();
+
+        public static int Count
+        {
+            get { return Names.Count; }
+        }
+
+        public static int Of(string prefab)
+        {
+            return Names.Count(n => n == prefab + "(Clone)");
+        }
 
         void Awake()
         {
-            Count++;
+            Names.Add(name);
         }
     }
 
-    protected static GameObject Effect()
+    protected static GameObject Effect(string name = "Effect", params Type[] components)
     {
-        return Engine.Prefab(new GameObject("Effect", typeof(Spawned)));
+        return Engine.Prefab(new GameObject(name, components.Append(typeof(Spawned)).ToArray()));
+    }
+
+    /// <summary>Runs frames until the condition holds, at most max of them; says whether it came.</summary>
+    protected static bool Until(Func<bool> condition, int max)
+    {
+        for (int i = 0; i < max && !condition(); i++)
+        {
+            Engine.Frame();
+        }
+        return condition();
+    }
+
+    /// <summary>Seeds Random so that its next draw passes the test, as a scene run wanting that branch.</summary>
+    protected static void Seed(Func<bool> nextDrawPasses)
+    {
+        int seed = 0;
+        for (; ; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            if (nextDrawPasses())
+            {
+                break;
+            }
+        }
+        UnityEngine.Random.InitState(seed);
     }
 
     /// <summary>A stage with the player in it, after its first frame.</summary>

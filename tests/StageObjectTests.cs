@@ -204,7 +204,7 @@ public class StageObjectTests : GameTest
         Assert.True(_player.invincible);
         Assert.False(_player.keyable);
         Assert.True(_player.GetComponent<Animator>().GetBool("EnterDoor"));
-        Assert.Equal(1, Engine.Log.FindAll(l => l == "[sound] Door plays nothing").Count);
+        Assert.Single(Engine.Log.FindAll(l => l == "[sound] Door plays nothing"));
         Engine.Frames(20);
         Assert.Equal(new Vector3(2, 0.2f, 0), _player.transform.position);
         Engine.Frames(35);
