@@ -11,7 +11,7 @@ namespace Spine
     public class Animation
     {
         public string Name { get; internal set; }
-        public float Duration { get; internal set; }
+        internal float Duration;
         internal List<Event> events = new List<Event>();
     }
 
@@ -23,14 +23,14 @@ namespace Spine
     public class Event
     {
         public EventData Data { get; internal set; }
-        public float Time { get; internal set; }
+        internal float Time;
     }
 
     public class TrackEntry
     {
         public Animation Animation { get; internal set; }
-        public bool Loop { get; internal set; }
-        public float TrackTime { get; internal set; }
+        internal bool Loop;
+        internal float TrackTime;
         internal bool completed;
     }
 
@@ -60,7 +60,7 @@ namespace Spine
             _find = find;
         }
 
-        public TrackEntry GetCurrent(int trackIndex)
+        internal TrackEntry GetCurrent(int trackIndex)
         {
             return _tracks.TryGetValue(trackIndex, out var entry) ? entry : null;
         }
@@ -79,7 +79,7 @@ namespace Spine
         }
 
         // Moves every track on by delta seconds, firing the events passed and Complete at each end.
-        public void Update(float delta)
+        internal void Update(float delta)
         {
             foreach (var pair in new List<KeyValuePair<int, TrackEntry>>(_tracks))
             {

@@ -15,10 +15,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -74,7 +70,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (var c in _components)
             {
@@ -170,11 +166,6 @@ namespace UnityEngine
         {
             get { return _gameObject.name; }
             set { _gameObject.name = value; }
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
         }
 
         public T GetComponent<T>()

@@ -14,17 +14,16 @@ namespace UnityEngine
         public Vector2 velocity;
         public bool simulated = true;
         public float gravityScale = 1;
-        public float mass = 1;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            velocity += mode == ForceMode2D.Impulse ? force * (1 / mass) : force * (Time.deltaTime / mass);
+            // A body of unit mass: an impulse changes the velocity by the force itself.
+            velocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
         }
     }
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
     }
 
     public class CircleCollider2D : Collider2D

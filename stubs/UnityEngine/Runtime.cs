@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float timeScale = 1;
 
         public static float deltaTime { get { return FrameTime * timeScale; } }
-        public static float time { get { return (float)_time; } }
         public static float realtimeSinceStartup { get { return (float)_realTime; } }
 
         internal static void Advance()

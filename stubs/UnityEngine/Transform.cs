@@ -20,7 +20,7 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public Transform root
+        internal Transform root
         {
             get { return _parent == null ? this : _parent.root; }
         }
@@ -30,7 +30,7 @@ namespace UnityEngine
             get { return _children.Count; }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }
@@ -47,12 +47,12 @@ namespace UnityEngine
             set { localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
             return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 p = Quaternion.Inverse(rotation) * (point - position);
             Vector3 s = lossyScale;
