@@ -30,7 +30,7 @@ public class TitleTests : GameTest
         Load("Title", TitleScene.Build);
         var cutout = GameObject.Find("Cutout").GetComponent<FadeImage>();
         Engine.Frames(40);
-        Assert.Equal(0, cutout.Range);
+        Assert.Equal(0, cutout.color.a);
 
         Tap("Jump");
         Engine.Frames(60);
@@ -38,7 +38,7 @@ public class TitleTests : GameTest
 
         Tap("Jump");
         Engine.Frames(60);
-        Assert.Equal(1, cutout.Range);
+        Assert.Equal(1, cutout.color.a);
         Assert.Equal("Openning", Scene);
         Assert.Equal(1, Heard("stageselect"));
     }

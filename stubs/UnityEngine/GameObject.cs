@@ -100,8 +100,13 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        // As in Unity, an inactive object gets no messages.
         public void SendMessage(string methodName, object value = null)
         {
+            if (!activeInHierarchy)
+            {
+                return;
+            }
             foreach (var c in _components.ToArray())
             {
                 if (c is MonoBehaviour b && !b._destroyed)
