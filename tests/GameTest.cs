@@ -109,6 +109,11 @@ public abstract class GameTest
         return Engine.Log.Count(l => l.StartsWith("[sound]") && l.Contains(" plays ") && (l.EndsWith(" " + clip) || l.EndsWith(" " + clip + " (loop)")));
     }
 
+    protected static FadeImage Cutout
+    {
+        get { return GameObject.Find("Cutout").GetComponent<FadeImage>(); }
+    }
+
     protected static string Scene
     {
         get { return SceneManager.GetActiveScene().name; }

@@ -8,8 +8,6 @@ using Xunit;
 
 public class ScreenTests : GameTest
 {
-    static FadeImage Cutout { get { return GameObject.Find("Cutout").GetComponent<FadeImage>(); } }
-
     [Fact]
     public void SoundTestPlaysTheRowsTrackAndLastRowGoesToTitle()
     {

@@ -28,7 +28,7 @@ public class TitleTests : GameTest
     public void ConfirmingTheFirstStageClosesTheCutoutAndLoadsOpenning()
     {
         Load("Title", TitleScene.Build);
-        var cutout = GameObject.Find("Cutout").GetComponent<FadeImage>();
+        var cutout = Cutout;
         Engine.Frames(40);
         Assert.Equal(0, cutout.color.a);
 
@@ -57,7 +57,7 @@ public class TitleTests : GameTest
 
         Tap("Attack");
         Engine.Frames(100);
-        Assert.Equal(1, GameObject.Find("Cutout").GetComponent<FadeImage>().Range);
+        Assert.Equal(1, Cutout.Range);
         Assert.False(Engine.Quit);
         Engine.Frames(20);
         Assert.True(Engine.Quit);
@@ -75,7 +75,7 @@ public class TitleTests : GameTest
         Assert.Equal(1, Heard("stageselect"));
         Assert.Equal("Yeah", GameObject.Find("Delphinium").GetComponent<SkeletonAnimation>().AnimationName);
         Engine.Frames(16);
-        Assert.Equal(0, GameObject.Find("Cutout").GetComponent<FadeImage>().Range);
+        Assert.Equal(0, Cutout.Range);
         Engine.Frames(36);
         Assert.Equal("SoundTest", Scene);
     }
