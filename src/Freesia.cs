@@ -68,8 +68,9 @@ public class Freesia : MonoBehaviour
         // so it cannot skip past zero; bossWin makes the win sequence start only once.
         if (_hp == 0) {
             if (!bossWin) {
-                // Stops any running move tween so its oncomplete cannot clear isActing and queue
-                // another action after defeat.
+                // Stops a running Act and any running move tween so neither can animate, shoot or
+                // queue another action after defeat.
+                StopAllCoroutines();
                 iTween.Stop(this.gameObject);
                 bossWin = true;
                 StartCoroutine(WinBoss());

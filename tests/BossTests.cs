@@ -236,6 +236,23 @@ public class BossTests : GameTest
         Assert.False(PlayerPrefs.HasKey("GameSave"));
     }
 
+    [Fact]
+    public void FreesiaHitInHerOpeningWaitStaysDefeated()
+    {
+        var boss = MakeFreesia(out var player);
+        var spine = boss.GetComponent<SkeletonAnimation>();
+        Engine.Set(boss, "isSpecialAttack", true);
+        Engine.RegisterScene("Title", () => { });
+        Seed(() => Random.Range(0f, 1f) is var r && r >= 0.6f && r < 0.85f);
+        Engine.Frames(5);
+        Assert.True(Engine.Get<bool>(boss, "isActing"));
+        Hit(boss, player, 1);
+        Engine.Frame();
+        Assert.True(Until(() => spine.AnimationName != "Defeated" || Scene == "Title", 900));
+        Assert.Equal("Defeated", spine.AnimationName);
+        Assert.Equal(0, Spawned.Of("Bullet"));
+    }
+
     static Nadeshiko MakeNadeshiko(out Player player)
     {
         var boss = MakeBoss<Nadeshiko>(out player);
