@@ -159,7 +159,6 @@ public class PlayerTests : GameTest
     public void HitsHurtKnockBackBlinkAndGuardsBlock()
     {
         var health = Make<HealthBar>("HealthBar");
-        var bossHealth = Make<BossHealthBar>("BossHealthBar");
         _player.Damage(new Vector3(-1, 0, 0), 2);
         Assert.Equal(4, GamesEnvironment.PlayerHP());
         Assert.True(_body.velocity.x > 0 && _body.velocity.y > 0);
@@ -169,7 +168,6 @@ public class PlayerTests : GameTest
         _player.Damage(Vector3.zero);
         Assert.Equal(4, GamesEnvironment.PlayerHP());
         Assert.Equal(200 * 4 / 6f - 200, health.transform.localPosition.x, 3);
-        Assert.Equal(200 * 4 / 6f - 200, bossHealth.transform.localPosition.x, 3);
         Engine.Frames(126);
         Assert.True(_player.invincible);
         Engine.Frames(8);

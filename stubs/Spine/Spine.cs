@@ -36,7 +36,6 @@ namespace Spine
 
     public class Skeleton
     {
-        public float R = 1;
         public float G = 1;
         public float B = 1;
         public float A = 1;
@@ -133,7 +132,6 @@ namespace Spine.Unity
         [NonSerialized] Spine.AnimationState _state;
         [NonSerialized] Skeleton _skeleton = new Skeleton();
         [SerializeField] string _animationName;
-        public bool loop = true;
         public float timeScale = 1;
 
         public Spine.AnimationState state
@@ -145,7 +143,7 @@ namespace Spine.Unity
                     _state = new Spine.AnimationState(Find);
                     if (!string.IsNullOrEmpty(_animationName))
                     {
-                        _state.SetAnimation(0, _animationName, loop);
+                        _state.SetAnimation(0, _animationName, true);
                     }
                 }
                 return _state;
@@ -157,7 +155,7 @@ namespace Spine.Unity
             get { return _skeleton; }
         }
 
-        /// <summary>The animation on track 0; set, it plays that animation as the scene's starting one.</summary>
+        /// <summary>The animation on track 0; set, it loops that animation as the scene's starting one.</summary>
         public string AnimationName
         {
             get
@@ -168,7 +166,7 @@ namespace Spine.Unity
             set
             {
                 _animationName = value;
-                state.SetAnimation(0, value, loop);
+                state.SetAnimation(0, value, true);
             }
         }
 

@@ -37,11 +37,6 @@ namespace UnityEngine
             get { return _transform; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return _activeSelf; }
@@ -170,7 +165,6 @@ namespace UnityEngine
         public override string name
         {
             get { return _gameObject.name; }
-            set { _gameObject.name = value; }
         }
 
         public T GetComponent<T>()

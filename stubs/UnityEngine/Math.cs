@@ -28,7 +28,6 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
         public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).magnitude < 1e-5f; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
@@ -53,13 +52,13 @@ namespace UnityEngine
         }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-        public static Vector3 one { get { return new Vector3(1, 1, 1); } }
+        internal static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
         public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-        public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
+        internal float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
 
         public Vector3 normalized
         {
@@ -71,7 +70,7 @@ namespace UnityEngine
         }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -83,7 +82,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
         public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
@@ -100,7 +98,7 @@ namespace UnityEngine
         public float z;
         public float w;
 
-        public Quaternion(float x, float y, float z, float w)
+        internal Quaternion(float x, float y, float z, float w)
         {
             this.x = x;
             this.y = y;
@@ -155,7 +153,7 @@ namespace UnityEngine
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
 
-        public static Vector3 operator *(Quaternion q, Vector3 v)
+        internal static Vector3 Rotate(Quaternion q, Vector3 v)
         {
             float xx = q.x * q.x, yy = q.y * q.y, zz = q.z * q.z;
             float xy = q.x * q.y, xz = q.x * q.z, yz = q.y * q.z;

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Object: the engine's base object, with Unity's null rules,
 // Instantiate, Destroy and the object queries the game uses.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -149,24 +148,6 @@ namespace UnityEngine
             if (value is Object o && map.TryGetValue(o, out var mapped))
             {
                 return mapped;
-            }
-            if (value is IList list && value.GetType().IsGenericType)
-            {
-                var copy = (IList)Activator.CreateInstance(value.GetType());
-                foreach (var item in list)
-                {
-                    copy.Add(Remap(item, map));
-                }
-                return copy;
-            }
-            if (value is Array array)
-            {
-                var copy = (Array)array.Clone();
-                for (int i = 0; i < copy.Length; i++)
-                {
-                    copy.SetValue(Remap(copy.GetValue(i), map), i);
-                }
-                return copy;
             }
             return value;
         }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum ForceMode2D
     {
-        Force,
         Impulse
     }
 
@@ -15,10 +14,10 @@ namespace UnityEngine
         public bool simulated = true;
         public float gravityScale = 1;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        public void AddForce(Vector2 force, ForceMode2D mode)
         {
             // A body of unit mass: an impulse changes the velocity by the force itself.
-            velocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
+            velocity += force;
         }
     }
 
@@ -47,24 +46,24 @@ namespace UnityEngine
         /// <summary>Host side: the contact with the other object's collider.</summary>
         public Collision2D(Collider2D other)
         {
-            collider = other;
+            _collider = other;
         }
 
-        public Collider2D collider { get; private set; }
+        readonly Collider2D _collider;
 
         // The object of the body the collider belongs to, as in Unity, else the collider's own.
         public GameObject gameObject
         {
             get
             {
-                for (Transform t = collider.transform; t != null; t = t.parent)
+                for (Transform t = _collider.transform; t != null; t = t.parent)
                 {
                     if (t.GetComponent<Rigidbody2D>() != null)
                     {
                         return t.gameObject;
                     }
                 }
-                return collider.gameObject;
+                return _collider.gameObject;
             }
         }
 

@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static double _time;
         static double _realTime;
 
-        public static int frameCount { get; private set; }
+        internal static int frameCount;
         public static float timeScale = 1;
 
         public static float deltaTime { get { return FrameTime * timeScale; } }
@@ -165,7 +165,7 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static int GetInt(string key) { return Values.TryGetValue(key, out var v) ? v : 0; }
         public static void SetInt(string key, int value) { Values[key] = value; }
 
         public static void Save()

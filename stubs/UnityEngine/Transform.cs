@@ -11,13 +11,12 @@ namespace UnityEngine
         readonly List<Transform> _children = new List<Transform>();
 
         public Vector3 localPosition = Vector3.zero;
-        public Quaternion localRotation = Quaternion.identity;
+        internal Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value); }
         }
 
         internal Transform root
@@ -49,12 +48,12 @@ namespace UnityEngine
 
         internal Vector3 TransformPoint(Vector3 point)
         {
-            return position + rotation * Vector3.Scale(lossyScale, point);
+            return position + Quaternion.Rotate(rotation, Vector3.Scale(lossyScale, point));
         }
 
         internal Vector3 InverseTransformPoint(Vector3 point)
         {
-            Vector3 p = Quaternion.Inverse(rotation) * (point - position);
+            Vector3 p = Quaternion.Rotate(Quaternion.Inverse(rotation), point - position);
             Vector3 s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : p.x / s.x, s.y == 0 ? 0 : p.y / s.y, s.z == 0 ? 0 : p.z / s.z);
         }
