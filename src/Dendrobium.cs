@@ -55,9 +55,9 @@ public class Dendrobium : MonoBehaviour
             GetComponent<SpriteRenderer>().enabled = false;
             Observable.Timer(System.TimeSpan.FromSeconds(1)).Subscribe(_ =>
             {
-                // Checks the Unity null test in case the object is already destroyed when the
-                // timer fires.
-                if(gameObject != null){
+                // Checks the Unity null test on this component in case the object is already
+                // destroyed when the timer fires.
+                if(this != null){
                     Destroy(gameObject);
                 }
             });

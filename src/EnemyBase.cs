@@ -77,6 +77,7 @@ public class EnemyBase : MonoBehaviour
                 Destroy(GetComponent<Rigidbody2D>());
                 Destroy(GetComponent<CapsuleCollider2D>());
                 Destroy(GetComponent<CircleCollider2D>());
+                Destroy(GetComponent<BoxCollider2D>());
 
                 // Knock-back path: up 2 and away 2 from the player, then down to 4 away and 2
                 // below the start, taken over one second.

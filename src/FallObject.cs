@@ -35,6 +35,7 @@ public class FallObject : MonoBehaviour
         }
         else if(collision.gameObject.tag == "InvisibleWall")
         {
+            transform.DetachChildren();
             Destroy(gameObject);
         }
     }

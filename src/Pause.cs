@@ -58,9 +58,10 @@ public class Pause : MonoBehaviour
                 GamesEnvironment.PostEffect().Pause(false);
                 Time.timeScale = 1;
 
-                // Input is given back about 20 frames later (this frame's delta times 20), so the
-                // button that closed the menu does not also make the player jump or attack.
-                Observable.Timer(System.TimeSpan.FromSeconds(Time.deltaTime * 20)).Subscribe(_ => {
+                // Input is given back about 20 frames later (this frame's unscaled delta times 20,
+                // as deltaTime is 0 this frame), so the button that closed the menu does not also
+                // make the player jump or attack.
+                Observable.Timer(System.TimeSpan.FromSeconds(Time.unscaledDeltaTime * 20)).Subscribe(_ => {
                     _player.GetComponent<Player>().keyable = true;
                 });
             }
@@ -74,7 +75,7 @@ public class Pause : MonoBehaviour
                 // HP is refilled by 6 before leaving for the title.
                 _player.GetComponent<Player>().Recover(6, true);
 
-                Observable.Timer(System.TimeSpan.FromSeconds(Time.deltaTime * 20)).Subscribe(_ => {
+                Observable.Timer(System.TimeSpan.FromSeconds(Time.unscaledDeltaTime * 20)).Subscribe(_ => {
                     _player.GetComponent<Player>().keyable = true;
                 });
             }

@@ -35,6 +35,7 @@ public class Player : MonoBehaviour
     public float _guardtime = 3.0f;
     bool _guardable = true;
     bool dead;
+    Coroutine _invincibleShort;
 
     // Idle2系統
     float _idleTime;
@@ -259,7 +260,7 @@ public class Player : MonoBehaviour
                 Vector3 dir = delta.normalized;
                 GetComponent<Rigidbody2D>().AddForce((Vector2)(dir * 10), ForceMode2D.Impulse);
                 GetComponent<AudioSource>().PlayOneShot(_seGuard);
-                StartCoroutine(this.InvincibleShort());
+                _invincibleShort = StartCoroutine(this.InvincibleShort());
                 return;
             }
 
@@ -274,7 +275,9 @@ public class Player : MonoBehaviour
 
         if (GamesEnvironment.PlayerHP() <= 0) {
             dead = true;
-            StopCoroutine(InvincibleShort());
+            if (_invincibleShort != null) {
+                StopCoroutine(_invincibleShort);
+            }
             StartCoroutine(Invincible());
             invincible = true;
             keyable = false;
@@ -310,9 +313,10 @@ public class Player : MonoBehaviour
         } else {
             _animator.SetTrigger("damage");
         
-            // StopCoroutine on a new enumerator from InvincibleShort() does not stop a routine
-            // already running.
-            StopCoroutine(InvincibleShort());
+            // Stops a short invincibility still running, so it can't end the long one early.
+            if (_invincibleShort != null) {
+                StopCoroutine(_invincibleShort);
+            }
             StartCoroutine(Invincible());
         }
 

@@ -3,6 +3,7 @@ using UnityEngine;
 public class PlayerBodyCollider : MonoBehaviour
 {
     Animator _animator;
+    int _waterCount;
 
     // Start is called before the first frame update
     void Start()
@@ -23,6 +24,7 @@ public class PlayerBodyCollider : MonoBehaviour
     void OnTriggerEnter2D(Collider2D c) {
         GameObject player = transform.parent.gameObject;
         if (c.gameObject.tag == "Water") {
+            _waterCount++;
             if (!_animator.GetBool("water")) {
                 transform.parent.gameObject.GetComponent<AudioSource>().PlayOneShot(transform.parent.gameObject.GetComponent<Player>()._seDropWater);
             }
@@ -32,9 +34,8 @@ public class PlayerBodyCollider : MonoBehaviour
     }
 
     void OnTriggerExit2D(Collider2D c) {
-        if (c.gameObject.tag == "Water") {
-            // Leaving any water trigger clears the water flag, even if the body is still inside
-            // another water volume.
+        // The water flag is cleared, with a splash, only when the last water volume is left.
+        if (c.gameObject.tag == "Water" && --_waterCount == 0) {
             transform.parent.gameObject.GetComponent<AudioSource>().PlayOneShot(transform.parent.gameObject.GetComponent<Player>()._seDropWater);
             _animator.SetBool("water", false);
         }

@@ -19,8 +19,8 @@ public class PlayerMotionState : StateMachineBehaviour
         anim = animator.GetComponent<SkeletonAnimation>();
         this.animator = animator;
         anim.state.SetAnimation(0, animationName, loop);
-        // A handler is added on every state entry and never removed, so each entry adds one more
-        // OnComplete call.
+        // Removed before it is added, so repeated entries keep one OnComplete call per state.
+        anim.state.Complete -= OnComplete;
         anim.state.Complete += OnComplete;
     }
 

@@ -135,7 +135,7 @@ public class SoundTest : MonoBehaviour
                     rec--;
                     if (rec + nowpoint < 0)
                     {
-                        rec = buttonSizeMax - 1;
+                        rec = buttonSizeMax - 1 - nowpoint;
                         break;
                     }
                 } while (_menu[rec + nowpoint].activeInHierarchy == false);

@@ -26,12 +26,12 @@ public class Stage : MonoBehaviour {
 
         if (!GameObject.FindGameObjectWithTag("Player"))
         {
-            Resources.Load("Prefabs/Player");
+            Instantiate(Resources.Load("Prefabs/Player"));
         }
 
         if (!GameObject.Find("Main Camera"))
         {
-            Resources.Load("Prefabs/Main Camera");
+            Instantiate(Resources.Load("Prefabs/Main Camera"));
         }
     }
 

@@ -61,7 +61,7 @@ public class TitleBar : MonoBehaviour
                     rec--;
                     if (rec + nowpoint < 0)
                     {
-                        rec = buttonSizeMax - 1;
+                        rec = buttonSizeMax - 1 - nowpoint;
                         break;
                     }
                 } while (_titleMenu[rec + nowpoint].activeInHierarchy == false);

@@ -210,7 +210,7 @@ public class TitleBehavior : MonoBehaviour
                     rec--;
                     if (rec + nowpoint < 0)
                     {
-                        rec = buttonSizeMax - 1;
+                        rec = buttonSizeMax - 1 - nowpoint;
                         break;
                     }
                 } while (_titleMenu[rec + nowpoint].activeInHierarchy == false);
@@ -260,7 +260,7 @@ public class TitleBehavior : MonoBehaviour
                     rec--;
                     if (rec + stagenowpoint < 0)
                     {
-                        rec = stageSizeMax - 1;
+                        rec = stageSizeMax - 1 - stagenowpoint;
                         break;
                     }
                 } while (_stageMenu[rec + stagenowpoint].activeInHierarchy == false);

@@ -64,11 +64,15 @@ public class PlayerTests : GameTest
 
         var body = Part(_player, "BodyCollider");
         var water = Touch("Water");
+        var deeper = Touch("Water");
         body.SendMessage("OnTriggerEnter2D", water);
-        body.SendMessage("OnTriggerEnter2D", water);
+        body.SendMessage("OnTriggerEnter2D", deeper);
         Assert.True(_animator.GetBool("water"));
         Assert.Equal(1, Heard("dropwater"));
         body.SendMessage("OnTriggerExit2D", water);
+        Assert.True(_animator.GetBool("water"));
+        Assert.Equal(1, Heard("dropwater"));
+        body.SendMessage("OnTriggerExit2D", deeper);
         Assert.False(_animator.GetBool("water"));
         Assert.Equal(2, Heard("dropwater"));
     }
@@ -265,6 +269,7 @@ public class PlayerTests : GameTest
         Tap("Jump");
         Assert.Equal(1, Time.timeScale);
         Assert.False(GamesEnvironment.Pause());
+        Assert.False(_player.keyable);
         Engine.Frames(30);
         Assert.False(fx.pauseShading);
         Assert.Equal(0, background.transform.localScale.y, 3);

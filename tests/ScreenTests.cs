@@ -37,7 +37,7 @@ public class ScreenTests : GameTest
         Assert.Equal("Original Title: 束の間の休息", title.text);
         Assert.Contains(delphinium.AnimationName, new[] { "Idle", "Fall", "Idle2", "Jump", "Squat", "Swim", "SwimIdle", "Walk", "Yeah" });
 
-        Tilt(1);
+        menu.transform.GetChild(0).gameObject.SetActive(false);
         Tilt(1);
         Tap("Jump");
         Assert.Equal("Yeah", delphinium.AnimationName);
@@ -112,8 +112,10 @@ public class ScreenTests : GameTest
     [Fact]
     public void StagePlaysItsMusicRelinksTheCameraAndKnowsARepeatedScene()
     {
+        Engine.Prefab(MakePlayer().gameObject, "Prefabs/Player");
         Load("Stage-1", () => MakeStage(false));
         Engine.Frame();
+        Assert.True(GameObject.FindWithTag("Player"));
         var stage = GameObject.FindWithTag("StageManager").GetComponent<Stage>();
         Assert.True(stage.isTransitionScene);
         Assert.Equal(1, Heard("stagebgm"));

@@ -133,6 +133,14 @@ public class StageObjectTests : GameTest
         Assert.False(platform);
         Assert.True(_player);
         Assert.Null(_player.transform.parent);
+
+        var solid = Make<FallObject>("SolidPlatform");
+        Engine.Frame();
+        solid.SendMessage("OnCollisionEnter2D", new Collision2D(Body));
+        solid.SendMessage("OnCollisionEnter2D", new Collision2D(Touch("InvisibleWall")));
+        Engine.Frame();
+        Assert.False(solid);
+        Assert.True(_player);
     }
 
     [Fact]

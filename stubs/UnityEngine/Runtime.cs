@@ -16,12 +16,15 @@ namespace UnityEngine
         internal static int frameCount;
         public static float timeScale = 1;
 
-        public static float deltaTime { get { return FrameTime * timeScale; } }
+        // Fixed when the frame starts, as in Unity: a timeScale set during a frame shows next frame.
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float realtimeSinceStartup { get { return (float)_realTime; } }
 
         internal static void Advance()
         {
             frameCount++;
+            deltaTime = FrameTime * timeScale;
             _time += deltaTime;
             _realTime += FrameTime;
         }
@@ -30,6 +33,7 @@ namespace UnityEngine
         {
             frameCount = 0;
             timeScale = 1;
+            deltaTime = FrameTime;
             _time = 0;
             _realTime = 0;
         }
@@ -181,15 +185,20 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// No assets ship with the scripts: an Audio/ path gives a blank clip named after the file, and
-    /// other paths give nothing.
+    /// No assets ship with the scripts: a path the host gave Engine.Prefab gives that prefab, an
+    /// Audio/ path gives a blank clip named after the file, and other paths give nothing.
     /// </summary>
     public static class Resources
     {
         static readonly Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
+        internal static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
 
         public static Object Load(string path)
         {
+            if (_assets.TryGetValue(path, out var asset))
+            {
+                return asset;
+            }
             if (!path.StartsWith("Audio/"))
             {
                 return null;
