@@ -122,10 +122,10 @@ public class MainCamera : MonoBehaviour {
 
     public void SceneFade(string scene)
     {
-        StartCoroutine(TransitSceceCo(scene));
+        StartCoroutine(TransitSceneCo(scene));
     }
 
-    IEnumerator TransitSceceCo(string scene)
+    IEnumerator TransitSceneCo(string scene)
     {
         var cutout = GameObject.Find("Cutout");
 
@@ -206,7 +206,7 @@ public class MainCamera : MonoBehaviour {
         float time = 0.3f;
         float localTime = 0;
         // Start of the pause animation in real time, as the game clock may be stopped.
-        float deltaTime = Time.realtimeSinceStartup;
+        float startTime = Time.realtimeSinceStartup;
 
         while (localTime < time)
         {
@@ -220,7 +220,7 @@ public class MainCamera : MonoBehaviour {
                 pauseShader.SetFloat("_Value", 1.0f - (float)System.Math.Tanh(localTime * 10));
             }
 
-            localTime = Time.realtimeSinceStartup - deltaTime;
+            localTime = Time.realtimeSinceStartup - startTime;
             yield return null;
         }
 

@@ -60,10 +60,10 @@ public class Nadeshiko : MonoBehaviour
         // elsewhere.
         Observable.Timer(System.TimeSpan.FromSeconds(Time.deltaTime)).Subscribe(xx =>
         {
-            GameObject tt = GameObject.FindWithTag("StageManager");
+            GameObject stageManager = GameObject.FindWithTag("StageManager");
             // FindWithTag gives null when no object has the tag, so this line needs a StageManager
             // with a Stage component.
-            if (!tt.GetComponent<Stage>().isTransitionScene)
+            if (!stageManager.GetComponent<Stage>().isTransitionScene)
             {
                 foreach (Transform tr in transform)
                 {

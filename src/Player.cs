@@ -288,14 +288,14 @@ public class Player : MonoBehaviour
             Observable.Timer(System.TimeSpan.FromSeconds(0.5)).Subscribe(_ => {
                 foreach (Transform child in transform) {
                     if (child.gameObject.name == "FootCollider") {
-                        var hoge = child.gameObject.GetComponents<CircleCollider2D>();
-                        hoge[0].enabled = false;
-                        hoge[1].enabled = false;
+                        var colliders = child.gameObject.GetComponents<CircleCollider2D>();
+                        colliders[0].enabled = false;
+                        colliders[1].enabled = false;
                     }
                     if (child.gameObject.name == "BodyCollider") {
-                        var hoge = child.gameObject.GetComponents<CapsuleCollider2D>();
-                        hoge[0].enabled = false;
-                        hoge[1].enabled = false;
+                        var colliders = child.gameObject.GetComponents<CapsuleCollider2D>();
+                        colliders[0].enabled = false;
+                        colliders[1].enabled = false;
                     }
                 }
                 Music.Instance.ChangeMusic(Resources.Load<AudioClip>("Audio/BGM/_gameover"));

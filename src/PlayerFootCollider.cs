@@ -3,13 +3,13 @@ using UnityEngine;
 public class PlayerFootCollider : MonoBehaviour
 {
     Animator _animator;
-    Player _parent;
+    Player _player;
 
     // Start is called before the first frame update
     void Start()
     {
         _animator = transform.parent.gameObject.GetComponent<Animator>();
-        _parent = transform.parent.gameObject.GetComponent<Player>();
+        _player = transform.parent.gameObject.GetComponent<Player>();
     }
 
     /// <summary>
@@ -23,11 +23,11 @@ public class PlayerFootCollider : MonoBehaviour
             // Ice is detected by the object name "Ice", not by a tag.
             if (c.gameObject.name == "Ice")
             {
-                _parent.GetComponent<Player>().onice = true;
+                _player.onice = true;
             }
             else
             {
-                _parent.GetComponent<Player>().onice = false;
+                _player.onice = false;
             }
         }
         
@@ -39,7 +39,7 @@ public class PlayerFootCollider : MonoBehaviour
     /// </summary>
     void OnCollisionExit2D(Collision2D c)
     {
-        _parent.GetComponent<Player>().onice = false;
+        _player.onice = false;
         
         _animator.SetBool("grounded", false);
     }
