@@ -373,7 +373,7 @@ public class Cattleya : MonoBehaviour
             GameObject _enemyHp = GameObject.FindWithTag("Canvas").transform.Find("HealthBar(Enemy)/Red(Enemy)/Green(Enemy)").gameObject; // 自分:敵HPバーの緑のゲージを格納
 
             // Maps HP to the bar offset: full HP gives 0, 10 of 20 gives -150, 0 gives -300.
-            _enemyHp.transform.localPosition = new Vector3((float)_hp / (float)_maxHp * 300 - 300, 0, 0); // 自分:現在のカトレアのHPが "カトレアのHP / カトレアの最大HP * 300 - 300 " の場所まで、画面の左端に押し込みながら減少して行く
+            _enemyHp.transform.localPosition = new Vector3((float)_hp / _maxHp * 300 - 300, 0, 0); // 自分:現在のカトレアのHPが "カトレアのHP / カトレアの最大HP * 300 - 300 " の場所まで、画面の左端に押し込みながら減少して行く
 
             // A hit during the blink does nothing, so each hit costs at most one HP per second.
             StartCoroutine(Invincible());

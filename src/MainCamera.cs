@@ -70,7 +70,6 @@ public class MainCamera : MonoBehaviour {
     // ゆらゆら
     public void Shake(float value, float time)
     {
-        var pos = transform.position;
         iTween.ShakePosition(gameObject, iTween.Hash("x", value, "y", value, "time", time, "ignoretimescale", false));
     }
 
@@ -108,7 +107,6 @@ public class MainCamera : MonoBehaviour {
     IEnumerator SliceCo()
     {
         float time = 0;
-        float maxVal = 0.04f;
         while (time < 1.0f)
         {
             time += Time.deltaTime;

@@ -478,7 +478,7 @@ public class Nadeshiko : MonoBehaviour
                 GameObject hb = GameObject.FindWithTag("Canvas").transform.Find("HealthBar(Enemy)/Red(Enemy)/Green(Enemy)").gameObject;
                 // The green bar slides left by the lost share of its 300 units. With hp 10 of 20
                 // it sits at -150, and at 0 hp at -300.
-                hb.transform.localPosition = new Vector3((float)_hp / (float)_maxHp * 300 - 300, 0, 0);
+                hb.transform.localPosition = new Vector3((float)_hp / _maxHp * 300 - 300, 0, 0);
                 StartCoroutine(Invincible());
             }
         }

@@ -256,9 +256,8 @@ public class Player : MonoBehaviour
             {
                 // A blocked hit costs no HP; it only pushes the player away from the source and
                 // gives a short invincibility.
-                Vector3 delta = (transform.position - from);
-                Vector3 dir = delta.normalized;
-                GetComponent<Rigidbody2D>().AddForce((Vector2)(dir * 10), ForceMode2D.Impulse);
+                Vector3 dir = (transform.position - from).normalized;
+                GetComponent<Rigidbody2D>().AddForce(dir * 10, ForceMode2D.Impulse);
                 GetComponent<AudioSource>().PlayOneShot(_seGuard);
                 _invincibleShort = StartCoroutine(this.InvincibleShort());
                 return;
@@ -269,7 +268,7 @@ public class Player : MonoBehaviour
         Vector3 dir2 = (transform.position - from).normalized;
         // Knockback points away from the source with an upward part added, so hits pop the player
         // up.
-        GetComponent<Rigidbody2D>().AddForce((Vector2)((dir2 + Vector3.up/2) * 20), ForceMode2D.Impulse);
+        GetComponent<Rigidbody2D>().AddForce((dir2 + Vector3.up/2) * 20, ForceMode2D.Impulse);
         GetComponent<AudioSource>().PlayOneShot(_seDamage);
         GamesEnvironment.SetPlayerHP(GamesEnvironment.PlayerHP() - value);
 

@@ -22,7 +22,6 @@ public class PlayerBodyCollider : MonoBehaviour
     /// splash once.
     /// </summary>
     void OnTriggerEnter2D(Collider2D c) {
-        GameObject player = transform.parent.gameObject;
         if (c.gameObject.tag == "Water") {
             _waterCount++;
             if (!_animator.GetBool("water")) {
