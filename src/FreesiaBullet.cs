@@ -20,7 +20,7 @@ public class FreesiaBullet : MonoBehaviour
     {
         // Moves along the negative of its rotation's direction vector: an angle of 0 travels left
         // and 90 travels down. Velocity is set every frame, so nothing else can change its course.
-        GetComponent<Rigidbody2D>().velocity = new Vector3(-Mathf.Cos(Mathf.PI / 180 * _angle), -Mathf.Sin(Mathf.PI / 180 * _angle), 0) * _speed;
+        GetComponent<Rigidbody2D>().velocity = new Vector3(-Mathf.Cos(Mathf.Deg2Rad * _angle), -Mathf.Sin(Mathf.Deg2Rad * _angle), 0) * _speed;
     }
 
     void OnTriggerStay2D(Collider2D c) {

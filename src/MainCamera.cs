@@ -189,7 +189,7 @@ public class MainCamera : MonoBehaviour {
             yield return null;
         }
         // Clears the overlay, since the loop can end before alpha reaches zero.
-        flash.GetComponent<Image>().color = new Color(0, 0, 0, 0);
+        flash.GetComponent<Image>().color = Color.clear;
         yield return null;
     }
 

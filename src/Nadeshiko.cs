@@ -167,7 +167,7 @@ public class Nadeshiko : MonoBehaviour
                 sword.GetComponent<PolygonCollider2D>().enabled = false;
             });
             GetComponent<AudioSource>().PlayOneShot(_seSword);
-            GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 1f, 1f, 1f), 0.5f);
+            GamesEnvironment.GetInstance()._postFx.Flash(Color.white, 0.5f);
             GamesEnvironment.PostEffect().Shake(0.5f, 0.5f);
             yield return new WaitForSeconds(0.25f);
             GamesEnvironment.PostEffect().Slice(true);
@@ -343,7 +343,7 @@ public class Nadeshiko : MonoBehaviour
                 {
                     if (xpos - _player.transform.position.x < 0)
                     {
-                        transform.localScale = new Vector3(1, 1, 1);
+                        transform.localScale = Vector3.one;
                     }
                 }
                 else if (transform.localScale.x > 0)
@@ -504,7 +504,7 @@ public class Nadeshiko : MonoBehaviour
         }
         katanaArray.Clear();
         GetComponent<AudioSource>().PlayOneShot(_seSword);
-        GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 1f, 1f, 1f), 0.3f);
+        GamesEnvironment.GetInstance()._postFx.Flash(Color.white, 0.3f);
         GamesEnvironment.PostEffect().Shake(0.2f, 0.3f);
 
         yield return new WaitForSeconds(2f);
@@ -527,7 +527,7 @@ public class Nadeshiko : MonoBehaviour
         }
         katanaArray.Clear();
         GetComponent<AudioSource>().PlayOneShot(_seSword);
-        GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 1f, 1f, 1f), 0.3f);
+        GamesEnvironment.GetInstance()._postFx.Flash(Color.white, 0.3f);
         GamesEnvironment.PostEffect().Shake(0.2f, 0.3f);
 
         GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 0.6f, 0.6f, 0.4f), 0.2f);
@@ -549,7 +549,7 @@ public class Nadeshiko : MonoBehaviour
         }
         katanaArray.Clear();
         GetComponent<AudioSource>().PlayOneShot(_seSword);
-        GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 1f, 1f, 1f), 0.3f);
+        GamesEnvironment.GetInstance()._postFx.Flash(Color.white, 0.3f);
         GamesEnvironment.PostEffect().Shake(0.2f, 0.3f);
         yield return new WaitForSeconds(2f);
 
@@ -573,7 +573,7 @@ public class Nadeshiko : MonoBehaviour
         }
         katanaArray.Clear();
         GetComponent<AudioSource>().PlayOneShot(_seSword);
-        GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 1f, 1f, 1f), 0.3f);
+        GamesEnvironment.GetInstance()._postFx.Flash(Color.white, 0.3f);
         GamesEnvironment.PostEffect().Shake(0.2f, 0.3f);
 
 
@@ -605,7 +605,7 @@ public class Nadeshiko : MonoBehaviour
         }
         katanaArray.Clear();
         GetComponent<AudioSource>().PlayOneShot(_seSword);
-        GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 1f, 1f, 1f), 0.3f);
+        GamesEnvironment.GetInstance()._postFx.Flash(Color.white, 0.3f);
         GamesEnvironment.PostEffect().Shake(0.2f, 0.3f);
         yield return new WaitForSeconds(2f);
 
@@ -656,12 +656,12 @@ public class Nadeshiko : MonoBehaviour
         }
         katanaArray.Clear();
         GetComponent<AudioSource>().PlayOneShot(_seSword);
-        GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 1f, 1f, 1f), 0.3f);
+        GamesEnvironment.GetInstance()._postFx.Flash(Color.white, 0.3f);
         GamesEnvironment.PostEffect().Shake(0.2f, 0.3f);
         yield return new WaitForSeconds(3f);
 
 
-        GamesEnvironment.GetInstance()._postFx.Flash(new Color(1f, 1f, 1f, 1f), 1f);
+        GamesEnvironment.GetInstance()._postFx.Flash(Color.white, 1f);
         yield return new WaitForSeconds(0.5f);
         // The boss comes back at x = 8 with its renderer, collider, physics, colour and children
         // restored. isActing is released 0.5 s later.

@@ -93,7 +93,7 @@ public class Player : MonoBehaviour
     {
         // Horizontal, Vertical
         // z, x, left, right, up, down
-        Vector2 axis = new Vector2(0, 0);
+        Vector2 axis = Vector2.zero;
         if (keyable) {
             axis = new Vector2(Input.GetAxisRaw("Horizontal"), Input.GetAxisRaw("Vertical"));
         }

@@ -49,7 +49,7 @@ public class Slag : EnemyBase
     {
         // Overwrites the stored scale with 1, so later turns flip to ±1 whatever the prefab scale
         // was.
-        _scale = new Vector3(1.0f, 1.0f, 1.0f);
+        _scale = Vector3.one;
         _xspeed *= -1;
         iTween.ScaleTo(gameObject, iTween.Hash("x", _xspeed > 0 ? -_scale.x : _scale.x, "time", 0.0f));
     }

@@ -52,7 +52,7 @@ namespace UnityEngine
         }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-        internal static Vector3 one { get { return new Vector3(1, 1, 1); } }
+        public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
         public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
@@ -181,6 +181,7 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1, 1, 1, 1); } }
+        public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public override string ToString() { return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")"; }
     }
