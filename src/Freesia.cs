@@ -51,8 +51,8 @@ public class Freesia : MonoBehaviour
 
         _prevPos = this.transform.position;
 
-        // Delayed by about one frame, presumably so the StageManager is set up before
-        // isTransitionScene is read; when a transition is playing, the boss stays waiting.
+        // Delayed by about one frame so the StageManager's Stage has set isTransitionScene; when a
+        // transition is playing, the boss stays waiting.
         Observable.Timer(System.TimeSpan.FromSeconds(Time.deltaTime)).Subscribe(xx => {
             var st = GameObject.FindWithTag("StageManager");
             if (!st.GetComponent<Stage>().isTransitionScene) {
@@ -78,7 +78,7 @@ public class Freesia : MonoBehaviour
         } else if (!isActing && !isWaiting) {
             StartCoroutine(Act());
         }
-        // Recorded every frame but not read by the code shown.
+        // Recorded every frame but never read.
         _prevPos = this.transform.position;
     }
 

@@ -89,8 +89,8 @@ public class Pause : MonoBehaviour
         // on the frame it was just closed above.
         if (Input.GetButtonDown("Pause") && _player.GetComponent<Player>().keyable) { 
             if (!GamesEnvironment.Pause()) {
-                // pauseShading appears to mark the post effect's pause shading as already on; the
-                // menu opens only when it is off.
+                // pauseShading is on while the camera still shows the pause effect; the menu opens
+                // only when it is off.
                 if (!GamesEnvironment.PostEffect().pauseShading) {
                     _pauseObj.SetActive(true);
                     iTween.ScaleTo(_pauseObj, iTween.Hash("y", 1f,
